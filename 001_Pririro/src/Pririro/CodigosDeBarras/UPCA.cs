@@ -1,0 +1,72 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace Pririro.CodigosDeBarras
+{
+	/// <summary>
+	/// Serviço CDB_UPCA.
+	/// </summary>
+    public sealed class UPCA : CodigoBarras
+    {
+        #region Declarações
+        // Tamanho máximo = 11
+        private const int TAMANHO_FIXO = 11;
+        // Byte comando
+        private const byte BYTE_COMANDO = 0;
+        #endregion
+        #region Implementações
+        /// <summary>
+        /// Printer command byte that selects UPCA. UPCA has a fixed length, so it has no limits per
+        /// bar width.
+        /// </summary>
+        protected override byte ByteComando
+        {
+            get
+            {
+                return BYTE_COMANDO;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Construtor da classe.
+        /// </summary>
+        public UPCA()
+        {
+        }
+
+        #region Implementação dos métodos Abstratos
+        /// <summary>
+        /// Valida o código a ser impresso.
+        /// </summary>
+        /// <returns>
+        /// true - código válido
+        /// false - código inválido
+        /// </returns>
+        protected override bool ValidarCodigo()
+        {
+            // Only digits 0–9 are allowed. An empty string passes here but fails the length check.
+            Regex regex = new Regex("[^0-9]");
+            if (regex.IsMatch(m_codigo))
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Valida o código a ser impresso.
+        /// </summary>
+        /// <returns>
+        /// true - código válido
+        /// false - código inválido
+        /// </returns>
+        protected override bool ValidarTamanhoCodigo()
+        {
+            // Exactly 11 digits are required. For example, "12345678901" passes, while 12 digits
+            // fail.
+            return m_codigo.Length == TAMANHO_FIXO;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace Pririro.CodigosDeBarras
+{
+	/// <summary>
+	/// Serviço CDB_UPCE.
+	/// </summary>
+    public sealed class UPCE : CodigoBarras
+    {
+        #region Declarações
+        // Tamanho máximo = 6
+        private const int TAMANHO_FIXO = 6;
+        // Byte comando
+        private const byte BYTE_COMANDO = 1;
+        #endregion
+        #region Implementações
+        /// <summary>
+        /// Printer command byte that selects UPCE. UPCE has a fixed length, so it has no limits per
+        /// bar width.
+        /// </summary>
+        protected override byte ByteComando
+        {
+            get
+            {
+                return BYTE_COMANDO;
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// Construtor da classe.
+        /// </summary>
+        public UPCE()
+        {
+        }
+
+        #region Implementação dos métodos Abstratos
+        /// <summary>
+        /// Valida o código a ser impresso.
+        /// </summary>
+        /// <returns>
+        /// true - código válido
+        /// false - código inválido
+        /// </returns>
+        protected override bool ValidarCodigo()
+        {
+            // Only digits 0–9 are allowed. An empty string passes here but fails the length check.
+            Regex regex = new Regex("[^0-9]");
+            if (regex.IsMatch(m_codigo))
+            {
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Valida o código a ser impresso.
+        /// </summary>
+        /// <returns>
+        /// true - código válido
+        /// false - código inválido
+        /// </returns>
+        protected override bool ValidarTamanhoCodigo()
+        {
+            // Exactly 6 digits are required. For example, "123456" passes and "1234567" fails.
+            return m_codigo.Length == 6;
+        }
+        #endregion
+    }
+}
