@@ -109,19 +109,19 @@ namespace Pririro.MiniImpressoras
 
 			Write(AUTENTICACAO_ON);
 			System.Threading.Thread.Sleep(100);
-			TimeSpan inicio = DateTime.Now.TimeOfDay;
+			DateTime inicio = DateTime.Now;
 			TimeSpan spanTimeOut;
 			bool autenticado = false;
 			byte status;
 			do {
-				// Here the online test is a mask with 0x90, so either of those two bits counts as
-				// document detected.
+				// The online test compares the whole status with 0x90, as LerStatus compares the
+				// parallel values, so head-up (0x80) is not a document.
 				status = (byte)base.ReadStatus();
-				if((status & ON_LINE) != 0) {
+				if(status == ON_LINE) {
 					autenticado = true;
 					break;
 				}
-				spanTimeOut = DateTime.Now.TimeOfDay - inicio;
+				spanTimeOut = DateTime.Now - inicio;
 			} while (spanTimeOut.TotalSeconds <= timeout);
 			if(autenticado) {
 				Write(buffer);

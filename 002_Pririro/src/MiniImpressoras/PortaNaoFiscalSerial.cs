@@ -139,9 +139,7 @@ namespace Pririro.MiniImpressoras
             Write(AUTENTICACAO_ON);
             // Short pause so the printer enters authentication mode before the first status poll.
             System.Threading.Thread.Sleep(15);
-            // Elapsed time uses the time of day, so a wait that crosses midnight gives a negative
-            // span and keeps the loop polling.
-            TimeSpan inicio = DateTime.Now.TimeOfDay;
+            DateTime inicio = DateTime.Now;
             TimeSpan spanTimeOut;
             bool autenticado = false;
             byte status;
@@ -153,7 +151,7 @@ namespace Pririro.MiniImpressoras
                     autenticado = true;
                     break;
                 }
-                spanTimeOut = DateTime.Now.TimeOfDay - inicio;
+                spanTimeOut = DateTime.Now - inicio;
             } while (spanTimeOut.TotalSeconds <= timeout);
             if(autenticado) {
                 Write(buffer);

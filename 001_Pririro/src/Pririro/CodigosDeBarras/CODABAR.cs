@@ -73,7 +73,7 @@ namespace Pririro.CodigosDeBarras
             #region Faz validara todos os caracteres que podem ocorrer no código
             // Allows digits, the letters A–D in either case, and the listed symbols. Here, unlike
             // CODE39, mixing upper and lower case is not rejected. An empty string passes.
-            Regex regexParaValidarListaCaracteresEspeciais = new Regex("[^0-9a-dA-D$+-./:]");
+            Regex regexParaValidarListaCaracteresEspeciais = new Regex("[^0-9a-dA-D$+\\-./:]");
             if (regexParaValidarListaCaracteresEspeciais.IsMatch(m_codigo))
             {
                 return false;

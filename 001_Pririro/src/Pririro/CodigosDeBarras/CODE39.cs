@@ -72,7 +72,7 @@ namespace Pririro.CodigosDeBarras
         {
             // First check: any character outside the listed set rejects the code. An empty string
             // passes.
-            Regex regex1 = new Regex("[^0-9a-zA-Z $%+-./]");
+            Regex regex1 = new Regex("[^0-9a-zA-Z $%+\\-./]");
             if (regex1.IsMatch(m_codigo))
             {
                 return false;

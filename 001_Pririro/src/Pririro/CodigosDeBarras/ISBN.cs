@@ -55,7 +55,7 @@ namespace Pririro.CodigosDeBarras
         protected override bool ValidarCodigo()
         {
             // Any character outside the listed set rejects the code. An empty string passes.
-            Regex regex = new Regex("[^0-9 -X]");
+            Regex regex = new Regex("[^0-9 \\-X]");
             if (regex.IsMatch(m_codigo))
             {
                 return false;

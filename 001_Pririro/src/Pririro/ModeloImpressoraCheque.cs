@@ -1,0 +1,10 @@
+namespace Pririro
+{
+	/// <summary>
+	/// Modelos de impressoras de cheque.
+	/// </summary>
+	public enum ModeloImpressoraCheque
+	{
+		DP20
+	}
+}
