@@ -5,10 +5,8 @@ namespace Pririro.Comunicacao
     /// <summary>
     /// Porta serial sobre as chamadas de ComAPI; as falhas voltam no valor de retorno.
     /// </summary>
-    internal class PortaSerial
+    internal class PortaSerial : PortaArquivo
     {
-        private const Int32 GENERIC_READ_WRITE = unchecked((Int32)0xC0000000);
-        private const Int32 OPEN_EXISTING = 3;
         private const Int32 PURGE_TUDO = 0x000F;
         private const Int32 MODO_BINARIO = 0x0001;
         /// <summary>
@@ -20,21 +18,13 @@ namespace Pririro.Comunicacao
         /// </summary>
         private const Int32 TIMEOUT_LEITURA = 500;
 
-        private IntPtr handle = new IntPtr(-1);
         /// <summary>
         /// Configuração da porta lida em Open; SetFlowControl a altera e SetDCB a aplica.
         /// </summary>
         private ComAPI.DCB dcb = new ComAPI.DCB();
 
-        public Boolean IsOpen {
-            get {
-                return handle != new IntPtr(-1);
-            }
-        }
-
         public ErroPorta Open(string nome, BaudRate baudRate, Parity parity, DataBits dataBits, StopBits stopBits, Handshake handShake) {
-            handle = ComAPI.CreateFile(nome, GENERIC_READ_WRITE, 0, IntPtr.Zero, OPEN_EXISTING, 0, IntPtr.Zero);
-            if(!IsOpen)
+            if(!AbrirArquivo(nome))
                 return ErroPorta.ERRO_ABERTURA;
             dcb.DCBLength = 28;
             ComAPI.COMMTIMEOUTS timeouts = new ComAPI.COMMTIMEOUTS();
@@ -51,22 +41,6 @@ namespace Pririro.Comunicacao
             }
             Close();
             return ErroPorta.ERRO_CONFIGURACAO;
-        }
-
-        /// <summary>
-        /// Fechar uma porta que não abriu não é erro.
-        /// </summary>
-        public bool Close() {
-            if(!IsOpen)
-                return true;
-            bool resultado = ComAPI.CloseHandle(handle);
-            handle = new IntPtr(-1);
-            return resultado;
-        }
-
-        public bool Write(byte[] buffer) {
-            Int32 escritos;
-            return ComAPI.WriteFile(handle, buffer, buffer.Length, out escritos, IntPtr.Zero) && escritos == buffer.Length;
         }
 
         /// <summary>
