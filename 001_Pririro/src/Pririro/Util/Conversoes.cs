@@ -29,13 +29,13 @@ namespace Pririro.Util
 			for (int i = 0; i < texto.Length; i++)
 			{
 				char caracter = texto[i];
-				int posicao = TABELA_ABICOMP.IndexOf(caracter);
 				if (caracter < 0x80)
+				{
 					buffer[i] = (byte)caracter;
-				else if (posicao >= 0)
-					buffer[i] = (byte)(0xA0 + posicao);
-				else
-					buffer[i] = (byte)'?';
+					continue;
+				}
+				int posicao = TABELA_ABICOMP.IndexOf(caracter);
+				buffer[i] = posicao >= 0 ? (byte)(0xA0 + posicao) : (byte)'?';
 			}
 			return buffer;
 		}
