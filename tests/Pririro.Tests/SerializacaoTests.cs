@@ -66,6 +66,14 @@ namespace Pririro.Tests
 			}
 		}
 
+		[Serializable]
+		public class Conteudo
+		{
+			public ArrayList Lista;
+			public object Valor;
+			public int N;
+		}
+
 		public class Avulso
 		{
 			public int Codigo;
@@ -160,6 +168,32 @@ namespace Pririro.Tests
 
 			Assert.Equal("BRL", r.Sigla);
 			Assert.Equal(2, r.Casas);
+		}
+
+		[Fact]
+		public void ColecaoNulaEArrayEmCampoObjectVoltam()
+		{
+			Conteudo c = new Conteudo();
+			c.Valor = new int[] { 1, 2, 3 };
+			c.N = 7;
+
+			Conteudo r = (Conteudo)IdaEVolta(c, true);
+
+			Assert.Null(r.Lista);
+			Assert.Equal(new int[] { 1, 2, 3 }, r.Valor);
+			Assert.Equal(7, r.N);
+		}
+
+		[Fact]
+		public void HashtableNoTopoVoltaComAsEntradas()
+		{
+			Hashtable tabela = new Hashtable();
+			tabela["a"] = 1;
+
+			Hashtable r = (Hashtable)IdaEVolta(tabela, true);
+
+			Assert.Equal(1, r.Count);
+			Assert.Equal(1, r["a"]);
 		}
 
 		[Theory]

@@ -49,6 +49,19 @@ namespace Pririro.Tests
 			Assert.Equal(Bytes(primeira, "\r\n", segunda), texto.Preparar(ModeloImpressora.MP40FI));
 		}
 
+		[Fact]
+		public void QuebraContaOEspacoEntreAsPalavras()
+		{
+			string a = new string('a', 24), b = new string('b', 24);
+			TextoFormatado texto = new TextoFormatado(a + " " + b + " c", TextoFormatado.TamanhoCaracter.Normal,
+				TextoFormatado.FormatoCaracter.Normal, TextoFormatado.TipoAlinhamento.Esquerda);
+
+			Assert.Equal(Bytes(a, "\r\n", b, " c"), texto.Preparar(ModeloImpressoraNaoFiscal.MP20TH));
+
+			texto.Texto = a.Substring(1) + " " + b;
+			Assert.Equal(Bytes(a.Substring(1), " ", b), texto.Preparar(ModeloImpressoraNaoFiscal.MP20TH));
+		}
+
 		[Theory]
 		[InlineData(TabelaCaracteres.ABICOMP, new byte[] { 0x61, 0xC6, 0xC4, 0x6F, 0x20, 0xDF, 0x3F })]
 		[InlineData(TabelaCaracteres.CODEPAGE_850, new byte[] { 0x61, 0x87, 0xC6, 0x6F, 0x20, 0xF1, 0x3F })]

@@ -271,7 +271,7 @@ namespace Pririro.Texto
 					else
 					{
 						//Mantém o texto ajustado da esquerda para a direita
-						if (strLinha.Length + (palavra.Length - caracesprec)  > this.numeroColunas)
+						if (strLinha.Length != 0 && strLinha.Length + 1 + (palavra.Length - caracesprec) > this.numeroColunas)
 						{
 							strRetorno += FormatarLinha(strLinha) + "\r\n";
 							strLinha = "";

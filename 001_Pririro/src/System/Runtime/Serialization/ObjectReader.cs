@@ -88,7 +88,8 @@ namespace System.Runtime.Serialization
 
 		/// <summary>
 		/// Reads what follows the Object code: the full type name as a String record, then an
-		/// Int32 for an enum, the GetObjectData entries for an ISerializable type, or the fields.
+		/// Int32 for an enum, the length and items of an array, the GetObjectData entries for an
+		/// ISerializable type, or the fields.
 		/// </summary>
 		private object ReadObject()
 		{
@@ -99,6 +100,9 @@ namespace System.Runtime.Serialization
 
 			if (type.IsEnum)
 				return Enum.ToObject(type, reader.ReadInt32());
+
+			if (type.IsArray)
+				return ReadCollection(type);
 
 			object graph = FormatterServices.GetUninitializedObject(type);
 			if (typeof(ISerializable).IsAssignableFrom(type))
@@ -113,6 +117,9 @@ namespace System.Runtime.Serialization
 				}
 				ConstructorInfo ctor = type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new Type[] {typeof(SerializationInfo), typeof(StreamingContext)}, null);
 				ctor.Invoke(graph, new object[] {si, new StreamingContext()});
+				// A Hashtable, for one, only keeps the SerializationInfo until this call.
+				if (graph is IDeserializationCallback)
+					((IDeserializationCallback)graph).OnDeserialization(null);
 			}
 			else
 			{
@@ -132,12 +139,15 @@ namespace System.Runtime.Serialization
 		}
 
 		/// <summary>
-		/// Reads a collection field, written as a count plus its items with no type-name header;
-		/// a dictionary item is its DictionaryEntry's key and value graphs.
+		/// Reads a collection field, written as a count plus its items with no type-name header,
+		/// or an array after its header; a dictionary item is its DictionaryEntry's key and value
+		/// graphs. The count -1 is a null field.
 		/// </summary>
 		private object ReadCollection(Type type)
 		{
 			Int32 count = reader.ReadInt32();
+			if (count < 0)
+				return null;
 			if (type.IsArray)
 			{
 				Array arr = Array.CreateInstance(type.GetElementType(), count);

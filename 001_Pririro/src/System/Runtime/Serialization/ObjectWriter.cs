@@ -179,6 +179,12 @@ namespace System.Runtime.Serialization
 
 		private void WriteCollections(Object value)
 		{
+			// A null collection is the count -1, which no collection has.
+			if (value == null)
+			{
+				writer.Write(-1);
+				return;
+			}
 			Int32 count = ((ICollection)value).Count;
 			writer.Write(count);
 			foreach (Object o in (ICollection)value)
@@ -223,7 +229,11 @@ namespace System.Runtime.Serialization
 			}
 			else
 			{
-				if (typeof(ISerializable).IsInstanceOfType(graph))
+				if (graph is Array)
+				{
+					WriteArray(graph);
+				}
+				else if (typeof(ISerializable).IsInstanceOfType(graph))
 				{
 					WriteSerializable(graph);
 				}
@@ -237,9 +247,9 @@ namespace System.Runtime.Serialization
 						if (!fi[i].IsNotSerialized)
 						{
 							object o = fi[i].GetValue(graph);
-							// A collection field is written as a count plus its items, with no
-							// type-name header.
-							if (typeof(System.Collections.ICollection).IsInstanceOfType(o))
+							// A field whose declared type is a collection is written as a count plus
+							// its items, with no type-name header; any other field as an object.
+							if (typeof(System.Collections.ICollection).IsAssignableFrom(fi[i].FieldType))
 								WriteCollections(o);
 							else
 								WriteObjectGraph(o);
