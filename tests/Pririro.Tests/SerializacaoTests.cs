@@ -67,6 +67,44 @@ namespace Pririro.Tests
 		}
 
 		[Serializable]
+		public class Cambio : ISerializable
+		{
+			public string Sigla;
+
+			public Cambio()
+			{
+			}
+
+			private Cambio(SerializationInfo info, StreamingContext context)
+			{
+				Sigla = info.GetString("sigla");
+			}
+
+			void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
+			{
+				info.AddValue("sigla", Sigla);
+			}
+		}
+
+		[Serializable]
+		public class Base
+		{
+			private int codigo;
+
+			public int Codigo
+			{
+				get { return codigo; }
+				set { codigo = value; }
+			}
+		}
+
+		[Serializable]
+		public class Derivada : Base
+		{
+			public string Nome;
+		}
+
+		[Serializable]
 		public class Conteudo
 		{
 			public ArrayList Lista;
@@ -168,6 +206,24 @@ namespace Pririro.Tests
 
 			Assert.Equal("BRL", r.Sigla);
 			Assert.Equal(2, r.Casas);
+
+			// An explicit GetObjectData is called through the interface.
+			Cambio c = new Cambio();
+			c.Sigla = "USD";
+			Assert.Equal("USD", ((Cambio)IdaEVolta(c, true)).Sigla);
+		}
+
+		[Fact]
+		public void CamposPrivadosDaBaseVoltam()
+		{
+			Derivada d = new Derivada();
+			d.Codigo = 9;
+			d.Nome = "derivada";
+
+			Derivada r = (Derivada)IdaEVolta(d, true);
+
+			Assert.Equal(9, r.Codigo);
+			Assert.Equal("derivada", r.Nome);
 		}
 
 		[Fact]

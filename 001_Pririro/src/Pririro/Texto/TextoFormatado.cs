@@ -251,7 +251,7 @@ namespace Pririro.Texto
 						if (strLinha.Length != 0)
 						{
 							//Quebra de Linha seguida
-							strRetorno += FormatarLinha(strLinha);
+							strRetorno += FormatarLinha(strLinha) + "\r\n";
 							strLinha = "";
 						}
 						//Respeita a quantidade de colunas do papel

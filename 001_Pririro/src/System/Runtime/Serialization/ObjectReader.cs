@@ -123,7 +123,7 @@ namespace System.Runtime.Serialization
 			}
 			else
 			{
-				FieldInfo[] fi = type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+				FieldInfo[] fi = ObjectWriter.CamposDoTipo(type);
 				for (int i = 0; i < fi.Length; i++)
 				{
 					// A NonSerialized field holds a null marker; the field is left empty.

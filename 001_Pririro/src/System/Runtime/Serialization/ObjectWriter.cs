@@ -155,6 +155,10 @@ namespace System.Runtime.Serialization
 					}
 					break;
 
+				case TypeCode.DBNull:
+					// DBNull.Value is the null marker alone, so it reads back as null.
+					break;
+
 				case TypeCode.Object:
 					// Object code followed by the full type name as a String record.
 					WritePrimitiveValue(valueType.FullName);
@@ -196,7 +200,8 @@ namespace System.Runtime.Serialization
 			Type type = graph.GetType();
 			// The entries from GetObjectData are written as a Hashtable, a count followed by the
 			// entries. A repeated entry name makes Hashtable.Add throw.
-			MethodInfo method = type.GetMethod("GetObjectData", new Type[] {typeof(System.Runtime.Serialization.SerializationInfo), typeof(System.Runtime.Serialization.StreamingContext)});
+			// Looked up on the interface, so an explicit implementation is called too.
+			MethodInfo method = typeof(ISerializable).GetMethod("GetObjectData", new Type[] {typeof(System.Runtime.Serialization.SerializationInfo), typeof(System.Runtime.Serialization.StreamingContext)});
 			IFormatterConverter converter = new FormatterConverter(); 
 			SerializationInfo si = new SerializationInfo(type, converter);
 			StreamingContext sc = new StreamingContext();
@@ -212,6 +217,18 @@ namespace System.Runtime.Serialization
 				ht.Add(en.Name,en.Value);
 			}
 			WriteCollections((Object)ht);
+		}
+
+		/// <summary>
+		/// The instance fields of the type and then of each base type, the private fields of the
+		/// base types included, which GetFields on the type alone leaves out.
+		/// </summary>
+		internal static FieldInfo[] CamposDoTipo(Type type)
+		{
+			ArrayList campos = new ArrayList();
+			for (Type t = type; t != null; t = t.BaseType)
+				campos.AddRange(t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly));
+			return (FieldInfo[])campos.ToArray(typeof(FieldInfo));
 		}
 
 		public void WriteObjectGraph(Object graph)
@@ -239,7 +256,7 @@ namespace System.Runtime.Serialization
 				}
 				else
 				{
-					System.Reflection.FieldInfo[] fi = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+					System.Reflection.FieldInfo[] fi = CamposDoTipo(type);
 					for (int i = 0; i < fi.Length; i++) 
 					{
 						// A NonSerialized field still takes its slot as a null marker, so field
