@@ -5,7 +5,8 @@
  * A port is a pair of files in the folder named by PRIRIRO_PORTAS (the current folder when
  * unset). Its name is the one given to CreateFile without a leading \\.\ and a trailing ':'
  * (COM1, PririroLPT1); usbapi's calls use the port USB. A port opens only while <port>.status
- * exists; that file holds the printer's status as a decimal number, read afresh at each query.
+ * exists, and answers an ENQ only while it exists; that file holds the printer's status as a
+ * decimal number, read afresh at each query.
  * Every byte written to the port is appended to <port>.prn.
  */
 #include <limits.h>
@@ -54,12 +55,14 @@ static int escrever(Porta *porta, const unsigned char *dados, int n, int *escrit
     return 1;
 }
 
-/* The status's low byte once after an ENQ; 0 bytes (a timeout) otherwise. */
+/* The status's low byte once after an ENQ; 0 bytes (a timeout) otherwise, or when the printer
+ * was turned off (its .status file removed) after the port opened. */
 static int ler(Porta *porta, unsigned char *dados, int n, int *lidos)
 {
+    long valor = status(porta);
     *lidos = 0;
-    if (porta->enq && n > 0) {
-        dados[0] = (unsigned char)status(porta);
+    if (porta->enq && n > 0 && valor >= 0) {
+        dados[0] = (unsigned char)valor;
         *lidos = 1;
         porta->enq = 0;
     }

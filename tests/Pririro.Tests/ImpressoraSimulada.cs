@@ -27,6 +27,14 @@ namespace Pririro.Tests
 		}
 
 		/// <summary>
+		/// Desliga a impressora: a porta deixa de abrir e de responder ao ENQ.
+		/// </summary>
+		public void Desligar(string porta)
+		{
+			File.Delete(Path.Combine(pasta, porta + ".status"));
+		}
+
+		/// <summary>
 		/// Bytes recebidos pela porta até agora.
 		/// </summary>
 		public byte[] Impresso(string porta)

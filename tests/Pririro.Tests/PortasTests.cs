@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Pririro.MiniImpressoras;
 using Xunit;
 using InfoStatus = Pririro.MiniImpressoras.StatusMiniImpressora.InfoStatus;
@@ -37,9 +38,9 @@ namespace Pririro.Tests
 		// I9, I9C e CHB: 0x10 é on-line e 0x20 é papel presente.
 		[InlineData(ModeloImpressoraNaoFiscal.I9, "COM1", 0x30, InfoStatus.OK)]
 		[InlineData(ModeloImpressoraNaoFiscal.CHB, "COM1", 0x00, InfoStatus.OK | InfoStatus.OffLine | InfoStatus.SemPapel)]
-		// Os outros modelos: 0x01 é on-line, 0x02 sem papel e 0x08 head-up.
-		[InlineData(ModeloImpressoraNaoFiscal.MP20TH, "COM1", 0x01, InfoStatus.OK)]
-		[InlineData(ModeloImpressoraNaoFiscal.MP20TH, "USB", 0x0A, InfoStatus.OK | InfoStatus.OffLine | InfoStatus.SemPapel | InfoStatus.HeadUp)]
+		// Os outros modelos, com a polaridade oposta: 0x01 é off-line, 0x02 sem papel e 0x08 head-up.
+		[InlineData(ModeloImpressoraNaoFiscal.MP20TH, "COM1", 0x00, InfoStatus.OK)]
+		[InlineData(ModeloImpressoraNaoFiscal.MP20TH, "USB", 0x0B, InfoStatus.OK | InfoStatus.OffLine | InfoStatus.SemPapel | InfoStatus.HeadUp)]
 		// Na paralela os valores são inteiros, comparados por igualdade.
 		[InlineData(ModeloImpressoraNaoFiscal.I9, "LPT1", 144, InfoStatus.OK)]
 		[InlineData(ModeloImpressoraNaoFiscal.I9, "LPT1", 79, InfoStatus.OK | InfoStatus.OffLine)]
@@ -138,6 +139,29 @@ namespace Pririro.Tests
 
 				MiniImpressoraException e = Assert.Throws<MiniImpressoraException>(delegate { impressora.AutenticarDocumento("OK", 0); });
 				Assert.Equal(PririroException.CodigoErro.ERRO_AUTENTICAR_CHEQUE, e.Codigo);
+			}
+		}
+
+		[Fact]
+		public void AutenticacaoInterrompidaDesligaOModo()
+		{
+			using (ImpressoraSimulada sim = new ImpressoraSimulada())
+			{
+				sim.Status("COM1", 0x20);
+				// A impressora é desligada durante a espera pelo documento, e a leitura do status falha.
+				Thread desliga = new Thread(delegate()
+				{
+					while (sim.Impresso("COM1").Length == 0)
+						Thread.Sleep(5);
+					sim.Desligar("COM1");
+				});
+				desliga.Start();
+				ImpressoraNaoFiscal impressora = new ImpressoraNaoFiscal(ModeloImpressoraNaoFiscal.I9, "COM1");
+
+				MiniImpressoraException e = Assert.Throws<MiniImpressoraException>(delegate { impressora.AutenticarDocumento("OK", 30); });
+				desliga.Join();
+				Assert.Equal(PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO, e.Codigo);
+				Assert.EndsWith("1B-7E-00", BitConverter.ToString(sim.Impresso("COM1")));
 			}
 		}
 

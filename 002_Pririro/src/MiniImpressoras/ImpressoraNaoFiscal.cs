@@ -438,7 +438,7 @@ namespace Pririro.MiniImpressoras
                             resultado.AdicionaStatus(StatusMiniImpressora.InfoStatus.SemPapel);
                         break;
                     default:
-                        if((status & TH_SERIAL_OFF_LINE) == 0)
+                        if((status & TH_SERIAL_OFF_LINE) != 0)
                             resultado.AdicionaStatus(StatusMiniImpressora.InfoStatus.OffLine);
                         if((status & TH_SERIAL_SEM_PAPEL) != 0)
                             resultado.AdicionaStatus(StatusMiniImpressora.InfoStatus.SemPapel);

@@ -109,7 +109,8 @@ namespace Pririro.MiniImpressoras
 
 			Write(AUTENTICACAO_ON);
 			System.Threading.Thread.Sleep(100);
-			DateTime inicio = DateTime.Now;
+			// UTC, so a clock set back during the wait cannot make the elapsed time negative.
+			DateTime inicio = DateTime.UtcNow;
 			TimeSpan spanTimeOut;
 			bool autenticado = false;
 			byte status;
@@ -121,7 +122,7 @@ namespace Pririro.MiniImpressoras
 					autenticado = true;
 					break;
 				}
-				spanTimeOut = DateTime.Now - inicio;
+				spanTimeOut = DateTime.UtcNow - inicio;
 			} while (spanTimeOut.TotalSeconds <= timeout);
 			if(autenticado) {
 				Write(buffer);

@@ -106,14 +106,18 @@ namespace Pririro.MiniImpressoras
 				Thread.Sleep(50);
 				WriteByte(0x05);
 				statusByte = ReadByte();
-				Write(SENSOR_GAVETA_OFF);
-				Thread.Sleep(50);
 			} finally {
-				SetFlowControl(handShakeOriginal);
-				if(!SetDCB())
-					throw new MiniImpressoraException(PririroException.OrigemException.EXCECAO_DA_API_DE_COMUNICACAO,
-					                                  PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO,
-					                                  "Erro de configuração do HandShake");
+				// The sensor is switched off even when the status read fails.
+				try {
+					Write(SENSOR_GAVETA_OFF);
+					Thread.Sleep(50);
+				} finally {
+					SetFlowControl(handShakeOriginal);
+					if(!SetDCB())
+						throw new MiniImpressoraException(PririroException.OrigemException.EXCECAO_DA_API_DE_COMUNICACAO,
+						                                  PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO,
+						                                  "Erro de configuração do HandShake");
+				}
 			}
             return statusByte;
         }
@@ -136,35 +140,42 @@ namespace Pririro.MiniImpressoras
                                                   PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO,
                                                   "Erro de configuração do HandShake");
             }
-            Write(AUTENTICACAO_ON);
-            // Short pause so the printer enters authentication mode before the first status poll.
-            System.Threading.Thread.Sleep(15);
-            DateTime inicio = DateTime.Now;
-            TimeSpan spanTimeOut;
             bool autenticado = false;
-            byte status;
-            // The loop body runs at least once, so a timeout of 0 still polls once.
-            do {
-                WriteByte(0x05);
-                status = ReadByte();
-                if((status & ON_LINE) != 0) {
-                    autenticado = true;
-                    break;
+            try {
+                Write(AUTENTICACAO_ON);
+                // Short pause so the printer enters authentication mode before the first status poll.
+                System.Threading.Thread.Sleep(15);
+                // UTC, so a clock set back during the wait cannot make the elapsed time negative.
+                DateTime inicio = DateTime.UtcNow;
+                TimeSpan spanTimeOut;
+                byte status;
+                // The loop body runs at least once, so a timeout of 0 still polls once.
+                do {
+                    WriteByte(0x05);
+                    status = ReadByte();
+                    if((status & ON_LINE) != 0) {
+                        autenticado = true;
+                        break;
+                    }
+                    spanTimeOut = DateTime.UtcNow - inicio;
+                } while (spanTimeOut.TotalSeconds <= timeout);
+                if(autenticado) {
+                    Write(buffer);
                 }
-                spanTimeOut = DateTime.Now - inicio;
-            } while (spanTimeOut.TotalSeconds <= timeout);
-            if(autenticado) {
-                Write(buffer);
-            }
-            // Authentication mode is switched off whether or not the document was detected, before
-            // the handshake is restored.
-            Write(AUTENTICACAO_OFF);
-            System.Threading.Thread.Sleep(15);
-            SetFlowControl(handShakeOriginal);
-            if(!SetDCB()) {
-                throw new MiniImpressoraException(PririroException.OrigemException.EXCECAO_DA_API_DE_COMUNICACAO,
-                                                  PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO,
-                                                  "Erro de configuração do HandShake");
+            } finally {
+                // Authentication mode is switched off whether or not the document was detected, and
+                // when a read or write fails, before the handshake is restored.
+                try {
+                    Write(AUTENTICACAO_OFF);
+                    System.Threading.Thread.Sleep(15);
+                } finally {
+                    SetFlowControl(handShakeOriginal);
+                    if(!SetDCB()) {
+                        throw new MiniImpressoraException(PririroException.OrigemException.EXCECAO_DA_API_DE_COMUNICACAO,
+                                                          PririroException.CodigoErro.ERRO_ABERTURA_PORTA_COMUNICACAO,
+                                                          "Erro de configuração do HandShake");
+                    }
+                }
             }
             // The missing-document error is raised only after the port has been put back to its
             // normal settings.
