@@ -64,7 +64,7 @@ namespace Pririro.CodigosDeBarras
         protected override bool ValidarTamanhoCodigo()
         {
             // Exactly 7 digits are required. For example, "1234567" passes and "12345678" fails.
-            return m_codigo.Length == 7;
+            return m_codigo.Length == TAMANHO_FIXO;
         }
         #endregion
     }

@@ -64,7 +64,7 @@ namespace Pririro.CodigosDeBarras
         protected override bool ValidarTamanhoCodigo()
         {
             // Exactly 6 digits are required. For example, "123456" passes and "1234567" fails.
-            return m_codigo.Length == 6;
+            return m_codigo.Length == TAMANHO_FIXO;
         }
         #endregion
     }

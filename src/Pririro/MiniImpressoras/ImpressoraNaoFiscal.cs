@@ -297,9 +297,8 @@ namespace Pririro.MiniImpressoras
                 return;
             }            
 			try {				
-				byte[] buffer = null;
                 // The message encodes itself for the current model.
-                buffer = dados.Preparar(modelo);
+                byte[] buffer = dados.Preparar(modelo);
                 AbrirPorta();
                 ConfigurarTabelaCaracteres();
                 porta.Write(buffer);
@@ -342,10 +341,10 @@ namespace Pririro.MiniImpressoras
 				    numeroFaixas = larguraFaixa / alturaFaixa;
 				// Images wider than 576 dots are printed in extra passes of 576 columns each,
 				// rounded up; for example, a width of 600 gives 2 passes.
-				int n1int = b.Width / larguraFaixa;
+				int numeroPassadas = b.Width / larguraFaixa;
                 if (b.Width % larguraFaixa > 0)
                 {
-                    n1int++;
+                    numeroPassadas++;
                 }
 				// The graphics header gives a column count of 576 in low/high bytes: 0x40, 0x02.
 				byte[] bufferComandoModoGrafico = {0x1B, 0x2A, 0x21, (byte)(alturaFaixa*numeroFaixas & 0x000000FF), (byte)(alturaFaixa*numeroFaixas >>0x08 )};
@@ -360,7 +359,7 @@ namespace Pririro.MiniImpressoras
 				int y;
 				int x;
 				int m;
-				for(int n = 0; n < n1int; n++){
+				for(int n = 0; n < numeroPassadas; n++){
 						for(int i = 0; i < numeroAreas; i++){
 								pos =0;			
 								for(m = 0; m < numeroFaixas; m++){
@@ -369,12 +368,12 @@ namespace Pririro.MiniImpressoras
 										// the band. The most significant bit is the top dot, and
 										// any non-white pixel prints.
 										for(int j = 0; j < 3; j++){
-											y = i*24+j*8;
+											y = i*alturaFaixa+j*8;
 											// Any 8-dot slice that is not fully inside the image
 											// is sent blank, so a trailing partial slice at the
 											// bottom is dropped.
 											if((x + larguraArea*n >= b.Width) || ((y + 7) >= b.Height)) {
-												bitmapAux[pos++] =  (byte)0x00;
+												bitmapAux[pos++] = 0x00;
 											} else {													
 												bitmapAux[pos++] = (byte)(
 												        ((b.GetPixel(x + larguraArea*n, y + 0)).ToArgb() == Color.White.ToArgb() ? 0 : 1)<<7 |
@@ -392,7 +391,7 @@ namespace Pririro.MiniImpressoras
                                 porta.Write(bufferComandoModoGrafico);
 								porta.Write(bitmapAux);				
 								// After each band, the paper advances 0x30 units.
-								porta.Write(new byte[]{0x1B, 0x4A, (byte)0x30});						
+								porta.Write(new byte[]{0x1B, 0x4A, 0x30});						
 						}						
 				}			    
                 // Print quality is put back to normal only if it was changed before.

@@ -216,7 +216,7 @@ namespace System.Runtime.Serialization
 				SerializationEntry en = enumer.Current;
 				ht.Add(en.Name,en.Value);
 			}
-			WriteCollections((Object)ht);
+			WriteCollections(ht);
 		}
 
 		/// <summary>
