@@ -169,51 +169,50 @@ namespace Pririro.Texto
 		#region Métodos Privados
 		private string FormatarLinha(string linha)
 		{			
-			string strItalico = "";
-			string strItalicoF = "";
+			string strSublinhado = "";
+			string strSublinhadoF = "";
 			// For aligned text, underline codes are wrapped around each line here. FormatarTexto
-			// wraps the whole text only for SemAlinhamento. strItalico and strItalicoF hold these
-			// underline codes.
+			// wraps the whole text only for SemAlinhamento.
 			if ((this.formato & FormatoCaracter.Sublinhado) != 0)
 			{
 				//Coloca formato sublinhado
-				strItalico = Convert.ToChar(0x1B).ToString() + Convert.ToChar(0x2D).ToString() + Convert.ToChar(0x01).ToString();
+				strSublinhado = Convert.ToChar(0x1B).ToString() + Convert.ToChar(0x2D).ToString() + Convert.ToChar(0x01).ToString();
 				//Retira formato sublinhado
-				strItalicoF = Convert.ToChar(0x1B).ToString() + Convert.ToChar(0x2D).ToString() + Convert.ToChar(0x30);
+				strSublinhadoF = Convert.ToChar(0x1B).ToString() + Convert.ToChar(0x2D).ToString() + Convert.ToChar(0x30);
 			}
 
 			// Left alignment needs no padding.
 			if (this.alinhamento == TipoAlinhamento.Esquerda)
 			{
-				return strItalico + linha + strItalicoF;
+				return strSublinhado + linha + strSublinhadoF;
 			}
 
 			// Line-break characters take no columns, so they are left out of the visible length.
 			// Only their presence counts, at most one of each.
-			int caracesprec = 0;
+			int quebrasLinha = 0;
 			if (linha.LastIndexOf('\n') >= 0)
 			{
-				caracesprec++;
+				quebrasLinha++;
 			}
 			if (linha.LastIndexOf('\r') >= 0)
 			{
-				caracesprec++;
+				quebrasLinha++;
 
 			}
 			
 			if (this.alinhamento == TipoAlinhamento.Direita)
 			{
-				linha = strItalico + linha + strItalicoF;
+				linha = strSublinhado + linha + strSublinhadoF;
 				// The width target adds the control characters back so the visible text ends at
 				// the last column. With 48 columns, no underline and "abc", that is 45 spaces and
 				// then abc.
-				return linha.PadLeft(this.numeroColunas + strItalico.Length * 2 + caracesprec , ' ');
+				return linha.PadLeft(this.numeroColunas + strSublinhado.Length * 2 + quebrasLinha , ' ');
 			}
 
-			linha = strItalico + linha + strItalicoF;
+			linha = strSublinhado + linha + strSublinhadoF;
 			// Left padding is half of the free columns, rounded down, e.g. 48 columns and "abcd"
 			// gives 22 spaces. If the text is wider than the columns, no padding is added.
-			linha = linha.PadLeft(linha.Length + (this.numeroColunas - (linha.Length - caracesprec))/2 + strItalico.Length, ' ');
+			linha = linha.PadLeft(linha.Length + (this.numeroColunas - (linha.Length - quebrasLinha))/2 + strSublinhado.Length, ' ');
 
 			return linha;
 		}
@@ -233,18 +232,18 @@ namespace Pririro.Texto
 			{
 				if (palavra != "")
 				{
-					int caracesprec = 0;
+					int quebrasLinha = 0;
 					if (palavra.LastIndexOf('\n') >= 0)
 					{
-						caracesprec++;
+						quebrasLinha++;
 					}
 					if (palavra.LastIndexOf('\r') >= 0)
 					{
-						caracesprec++;
+						quebrasLinha++;
 					}
 					// A word wider than a line flushes the current line and is cut into full-width
 					// chunks. The remainder starts the next line.
-					if ((palavra.Length - caracesprec) > this.numeroColunas)
+					if ((palavra.Length - quebrasLinha) > this.numeroColunas)
 					{
 						//Formata linha atual antes de imprimir palavra maior que
 						//o numero de colunas
@@ -271,7 +270,7 @@ namespace Pririro.Texto
 					else
 					{
 						//Mantém o texto ajustado da esquerda para a direita
-						if (strLinha.Length != 0 && strLinha.Length + 1 + (palavra.Length - caracesprec) > this.numeroColunas)
+						if (strLinha.Length != 0 && strLinha.Length + 1 + (palavra.Length - quebrasLinha) > this.numeroColunas)
 						{
 							strRetorno += FormatarLinha(strLinha) + "\r\n";
 							strLinha = "";
